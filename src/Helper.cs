@@ -55,7 +55,7 @@ namespace Pragma_iMAS.Common
                     vatCode.StartsWith("SI") || vatCode.StartsWith("ES") || vatCode.StartsWith("SE") || vatCode.StartsWith("GB"))
                     isEUCountry = true;               
 
-                if (vatCode == "ND" || (!isEUCountry && companyCode == "ND"))
+                if (vatCode == "ND" || (!isEUCountry && companyCode != "ND"))
                 {
                     AddToErrList(ref errList, docName, companyName + ". Jei nenurodytas PVM mokėtojo kodas arba nurodytas ne ES valstybių narių PVM mokėtojo kodas ir nurodytas asmens identifikacinis numeris užsienio valstybėje, tuomet būtina nurodyti šalies kodą iš dviejų raidžių pagal ISO 3166-1 alpha 2 standartą. ");                    
                 }

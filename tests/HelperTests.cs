@@ -99,8 +99,8 @@ namespace Pragma_iMAS.Common.Tests
         [Theory]
         [InlineData("DE100", "ND", "", 0)]
         [InlineData("ND", "123", "", 1)]
-        [InlineData("US100", "ND", "", 1)]
-        [InlineData("US100", "123", "", 0)]
+        [InlineData("US100", "ND", "", 0)]
+        [InlineData("US100", "123", "", 1)]
         [InlineData("ND", "ND", "US", 0)]
         public void CheckCountryCodeAsksForCountryWithoutEUVATCode(string vatCode, string companyCode, string countryCode, int errors)
         {
